@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SrcChess2;
-using MainChess;
+using static MainChess;
 
 /// <summary>
 /// Lists saved games for the current player mode, previews the selected board and resumes or

@@ -729,6 +729,19 @@ public class MainChess : MonoBehaviour
                 StaticClass.numActiveMessage = 0;
             }
 
+        // The answer to the dialog that numActiveMessage names: finish the game, or save it.
+        if (StaticClass.yesOrNo)
+        {
+            StaticClass.yesOrNo = false;
+            if (StaticClass.numActiveMessage == 0)
+                Application.LoadLevel("Home");
+            else if (StaticClass.numActiveMessage == 1)
+            {
+                messages[1].SetActive(true);
+                messages[1].GetComponent<StatusMessage>().title = Texts.GetText(SaveBoard(EnterGameName.textGameName) ? Places.Saved : Places.NotSaved);
+            }
+        }
+
         // Input and bot turns are frozen while a dialog, result or animation is showing.
         if (Buttons.plashca == true || check != null || mate != null || stalemate != null || doAnimation == true)
             return;

@@ -1,0 +1,41 @@
+/// <summary>
+/// One entry per row of Texts.value, in that order, since Texts.GetText indexes the rows by it.
+/// </summary>
+public enum Places
+{
+    OnePlayer,
+    TwoPlayers,
+    NewGame,
+    LoadGame,
+    Settings,
+    Difficulty,
+    Color,
+    Player2,
+    Player1,
+    Easy,
+    Hard,
+    Medium,
+    Symbols,
+    Delete,
+    Yes,
+    No,
+    FinishGame,
+    StartNewGame,
+    NameOfGame,
+    Saved,
+    Stalemate,
+    YouWon,
+    YouLose,
+    WhiteWon,
+    BlackWon,
+    NoSaves,
+    Quit,
+    Empty,
+    Enter1name,
+    Enter2name,
+    EnterGameName,
+    Draw,
+    NotSaved,
+    Check,
+    Mate
+}
