@@ -12,7 +12,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		static string s_strPersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Chess");
+		static string s_strPersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Chess");
 
 		/// <summary>Set by the host; by default from the current culture.</summary>
 		public static SystemLanguage systemLanguage = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ru" ? SystemLanguage.Russian : SystemLanguage.English;

@@ -192,7 +192,9 @@ namespace UnityEngine
 						arrBehaviour.Add(behaviour);
 				}
 			}
-			foreach (MonoBehaviour behaviour in arrBehaviour)
+			// a script that becomes active during this frame starts and updates from the next one
+			var arrActive = arrBehaviour.FindAll(IsActive);
+			foreach (MonoBehaviour behaviour in arrActive)
 			{
 				if (IsActive(behaviour) && !behaviour.m_bStarted)
 				{
@@ -200,7 +202,7 @@ namespace UnityEngine
 					Call(behaviour, "Start");
 				}
 			}
-			foreach (MonoBehaviour behaviour in arrBehaviour)
+			foreach (MonoBehaviour behaviour in arrActive)
 			{
 				if (IsActive(behaviour))
 					Call(behaviour, "Update");
