@@ -206,8 +206,8 @@ public class GameSave : MonoBehaviour
     {
         RefreshLists();
         
-        numList = IOFile.GetNumBoards();
-        countBoards = numList.Count;
+        List<int> nums = IOFile.GetNumBoards();
+        countBoards = nums.Count;
         int countWhile = 0;
 
         for (int i = 0; i < countBoards; ++i)
@@ -221,7 +221,7 @@ public class GameSave : MonoBehaviour
 
             string n;
 
-            IOFile.Loading(gs.board, "SavedBoard" + numList[i] + ".brd",
+            IOFile.Loading(gs.board, "SavedBoard" + nums[i] + ".brd",
                            out n, out col, out lev, out mode, out name1, out name2);
 
             gs.Set(col, lev, mode, name1, name2);
@@ -230,6 +230,7 @@ public class GameSave : MonoBehaviour
             // mode.
             if ((Settings.playerMode == "One player") == mode)
             {
+                numList.Add(nums[i]);
                 nameList.Add(n);
                 chessList.Add(gs);
                 // countWhile is the position among kept saves, so rows are numbered without gaps

@@ -277,8 +277,9 @@ public class MainChess : MonoBehaviour
 		                                         4,
 		                                         SearchEngine.SearchMode.RandomModeE.On);
         ResetChessBoardDesign();
-        // When the bot plays white it must move first, so the bot wait is armed before any input.
-        if (gameMode == true && botColor == ChessBoard.PlayerColorE.White)
+        // When the bot is to move (it plays white, or a loaded game stopped on its turn), the bot
+        // wait is armed before any input.
+        if (gameMode == true && botColor == chessBoard.NextMoveColor)
         {
             waitBotStep = true;
             waitBotFlag = false;

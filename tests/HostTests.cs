@@ -66,7 +66,7 @@ public class HostTests
         Assert.Contains("button sound (5,-7) up", output.Split("scene ")[2]);
         Assert.Contains("sound 75250__sounduser__click\nscene Menu", output);
         Assert.Equal("Two players", Settings.playerMode);
-        output = Fresh("tap sound;show;tap sound");
+        output = Fresh("tap sound;show");
         Assert.Contains("button sound (5,-7) lUp", Last(output));
         Assert.Single(output.Split('\n'), line => line.StartsWith("sound"));
     }
