@@ -180,8 +180,9 @@ static class Scenes
     static void Game()
     {
         Stage();
+        Sprite green = Art("green");
         GameObject chess = Obj("chess", null, 0, 0);
-        Obj("board", chess, 0, 0).AddComponent<SpriteRenderer>().sprite = Art("green");
+        Obj("board", chess, 0, 0).AddComponent<SpriteRenderer>().sprite = green;
         GameObject panel = Obj("bg_plashca", chess, -9, 0);
         panel.AddComponent<AnchorMainCamera>();
         panel.AddComponent<Plashca>();
@@ -200,7 +201,7 @@ static class Scenes
         Text("symbols", field, 0, 0, Places.Symbols);
         Text("name", field, 0, 0);
         MainChess mainChess = chess.AddComponent<MainChess>();
-        mainChess.greenBoard = Art("green");
+        mainChess.greenBoard = green;
         mainChess.redBoard = Art("red");
         mainChess.checkObj = check;
         mainChess.messages = new[]
