@@ -354,7 +354,7 @@ public class Buttons : MonoBehaviour {
                     sRenderer.sprite = lUp;
                 break;
             case "color":
-                Settings.ChangeColor(sRenderer, up, down);
+                sRenderer.sprite = Settings.playerColor ? up : down;
                 break;
             case "playername1":
                 break;
@@ -374,6 +374,7 @@ public class Buttons : MonoBehaviour {
         if (Input.GetMouseButtonDown(0) && Input.touchCount < 2) {
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             btn = false;
+            prevBtn = null;
             // btn records whether this press hit any collider; prevBtn keeps the hit for the
             // release check.
             if (Physics.Raycast(ray, out raycastHit, 100)) {

@@ -17,16 +17,16 @@ public class DebugADSKD : MonoBehaviour {
     }
     private int videoDismiss{
         get{
-            AndroidJavaClass proxy = new AndroidJavaClass("zombie.smash.evil.SDKProxy");
-            return proxy.GetStatic<int>("videoShowOk");
+            using (AndroidJavaClass proxy = new AndroidJavaClass("zombie.smash.evil.SDKProxy"))
+                return proxy.GetStatic<int>("videoShowOk");
         }
         set{
         }
     }
     private int videoShowed{
         get{
-            AndroidJavaClass proxy = new AndroidJavaClass("zombie.smash.evil.SDKProxy");
-            return proxy.GetStatic<int>("videoShowed");
+            using (AndroidJavaClass proxy = new AndroidJavaClass("zombie.smash.evil.SDKProxy"))
+                return proxy.GetStatic<int>("videoShowed");
         }
     }
     /// <summary>

@@ -18,10 +18,14 @@ public class IOFile
         if (File.Exists(Application.persistentDataPath + "/" + path))
         {
             BinaryReader br = new BinaryReader(File.Open(Application.persistentDataPath + "/" + path, FileMode.Open));
-
-            chBrd.LoadBoard(br, out name, out botColor, out level, out gameMode, out playerName1, out playerName2);
-            
-            br.Close();
+            try
+            {
+                chBrd.LoadBoard(br, out name, out botColor, out level, out gameMode, out playerName1, out playerName2);
+            }
+            finally
+            {
+                br.Close();
+            }
 
             return true;
         }
@@ -115,8 +119,14 @@ public class IOFile
                 ChessBoard.PlayerColorE col;
                 bool md;
                 BinaryReader br = new BinaryReader(File.Open(Application.persistentDataPath + "/" + n, FileMode.Open));
-                brd.LoadBoard(br, out str1, out col, out num, out md, out str2, out str3);
-                br.Close();
+                try
+                {
+                    brd.LoadBoard(br, out str1, out col, out num, out md, out str2, out str3);
+                }
+                finally
+                {
+                    br.Close();
+                }
                 
                 if (md == mode)
                 {

@@ -14,7 +14,7 @@ public class LanguageManager : MonoBehaviour
     public bool ui;
     public bool changeOnEnable;
 
-    void Start()
+    void Awake()
     {
         if (ui)
         {
@@ -41,7 +41,7 @@ public class LanguageManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Lets text refresh each time the object is re-enabled, not only at Start.
+    /// Lets text refresh each time the object is re-enabled, not only at Awake.
     /// </summary>
     void OnEnable()
     {

@@ -288,7 +288,7 @@ public class MainChess : MonoBehaviour
 			waitBotStep = false;
         // The top plate shows the opponent of the player's side; with no names given, it falls
         // back to "Computer" only in one-player mode.
-        if (StaticClass.player2Name.Length > 0) {
+        if ((Settings.playerColor ? StaticClass.player2Name : StaticClass.player1Name).Length > 0) {
 			if (Settings.playerColor)
 				transform.FindChild ("bg_plashca").FindChild ("bg_pole_text").FindChild ("name").GetComponent<TextMesh> ().text = StaticClass.player2Name;
             else
@@ -304,7 +304,7 @@ public class MainChess : MonoBehaviour
                 transform.FindChild("bg_plashca").FindChild("bg_pole_text").FindChild("name").GetComponent<TextMesh>().text = "Player 1";
             }
         }
-        if (StaticClass.player1Name.Length > 0) {
+        if ((Settings.playerColor ? StaticClass.player1Name : StaticClass.player2Name).Length > 0) {
 			if (Settings.playerColor)
 				transform.FindChild ("bg_plashca").FindChild ("bg_pole_text2").FindChild ("name").GetComponent<TextMesh> ().text = StaticClass.player1Name;
             else

@@ -74,8 +74,10 @@ public class GameTests
             string output = Last(Fresh("tap one;tap newgame;" + level + "down e2;up e4;wait 2;show"));
             Assert.False(output.Contains("7 p p p p p p p p") && output.Contains("8 r n b q k b n r"), level);
         }
-        string first = Last(Fresh("tap one;tap newgame;tap color;tap btnnext;wait 2;show"));
+        string first = Last(Fresh("tap one;tap newgame;tap color;tap playername1;type Ann;done;tap btnnext;wait 2;show"));
         Assert.False(first.Contains("2 P P P P P P P P") && first.Contains("1 R N B Q K B N R"));
+        Assert.Contains("bg_pole_text/name: Ann\n", first);
+        Assert.Contains("bg_pole_text2/name: Computer\n", first);
     }
 
     [Fact]

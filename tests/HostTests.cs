@@ -69,6 +69,8 @@ public class HostTests
         output = Fresh("tap sound;show");
         Assert.Contains("button sound (5,-7) lUp", Last(output));
         Assert.Single(output.Split('\n'), line => line.StartsWith("sound"));
+        // a press that misses every button, released over the one pressed before it
+        Assert.Contains("scene Home", Last(Fresh("down two;up 0,-5;down 0,-5;up two;show")));
     }
 
     [Fact]
@@ -126,5 +128,9 @@ public class HostTests
         Assert.Contains("symbols: 10 символов", output);
         Assert.Contains("camera size 8, background scale 1.13 x 1.13", output);
         Assert.Contains("camera size 9.48, background scale 1.19 x 1.19", Fresh("show"));
+        // a text that refreshes each time it is shown, the first time too
+        Fresh("tap two;tap newgame;tap btnnext");
+        MainChess.chess.GetComponent<MainChess>().messages[0].transform.FindChild("plashca").FindChild("name").GetComponent<LanguageManager>().changeOnEnable = true;
+        Assert.Contains("name: Вы хотите закончить игру?", Run("tap btnHome;tap MessageBack;language Russian;tap btnHome;show"));
     }
 }

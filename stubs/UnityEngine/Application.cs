@@ -77,7 +77,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>A table of the Java side's static fields per class name.</summary>
-	public sealed class AndroidJavaClass
+	public sealed class AndroidJavaClass : IDisposable
 	{
 		static readonly Dictionary<string, Dictionary<string, object>> s_dictClass = new Dictionary<string, Dictionary<string, object>>();
 		readonly Dictionary<string, object> m_dictField;
@@ -92,5 +92,8 @@ namespace UnityEngine
 
 		/// <summary>For the host, as the Java side.</summary>
 		public void SetStatic<T>(string fieldName, T value) => m_dictField[fieldName] = value;
+
+		/// <summary>Holds no Java reference here, so there is nothing to release.</summary>
+		public void Dispose() { }
 	}
 }
