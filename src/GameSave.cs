@@ -102,15 +102,15 @@ public class GameSave : MonoBehaviour
                 return 5;
             case ChessBoard.PieceE.Pawn | ChessBoard.PieceE.Black:
                 return 6;
-            case ChessBoard.PieceE.Pawn | ChessBoard.PieceE.Knight | ChessBoard.PieceE.Black:
+            case ChessBoard.PieceE.Bishop | ChessBoard.PieceE.Black:
                 return 7;
             case ChessBoard.PieceE.Rook | ChessBoard.PieceE.Black:
                 return 8;
             case ChessBoard.PieceE.Knight | ChessBoard.PieceE.Black:
                 return 9;
-            case ChessBoard.PieceE.Pawn | ChessBoard.PieceE.Rook | ChessBoard.PieceE.Black:
+            case ChessBoard.PieceE.Queen | ChessBoard.PieceE.Black:
                 return 10;
-            case ChessBoard.PieceE.Knight | ChessBoard.PieceE.Rook | ChessBoard.PieceE.Black:
+            case ChessBoard.PieceE.King | ChessBoard.PieceE.Black:
                 return 11;
         }
     }
