@@ -167,8 +167,7 @@ public class MainChess : MonoBehaviour
 			gameMode = Settings.playerMode == "One player";
 			if (gameMode) {
 				level = Settings.compDifficult;
-				// playerColor true selects enum value 1, false selects 0.
-				botColor = (ChessBoard.PlayerColorE)(Settings.playerColor ? 1 : 0);
+				botColor = Settings.playerColor ? ChessBoard.PlayerColorE.Black : ChessBoard.PlayerColorE.White;
 			}
 		}
 	}
@@ -346,9 +345,9 @@ public class MainChess : MonoBehaviour
 	{
 		mark1 = Instantiate(Resources.Load<GameObject>("Prefabs/mark")) as GameObject;
 		mark2 = Instantiate(Resources.Load<GameObject>("Prefabs/mark")) as GameObject;
-		SVector vec = new SVector((int)move.StartPos);
+		SVector vec = new SVector(move.StartPos);
 		mark1.transform.localPosition = vec.GetWorldSVector(-3.5f, -3.5f);
-		vec = new SVector((int)move.EndPos);
+		vec = new SVector(move.EndPos);
 		mark2.transform.localPosition = vec.GetWorldSVector(-3.5f, -3.5f);
 		mark1.GetComponent<SpriteRenderer>().sortingOrder = -9;
 		mark2.GetComponent<SpriteRenderer>().sortingOrder = -9;
@@ -386,7 +385,7 @@ public class MainChess : MonoBehaviour
                 if(t.StartPos == from)
                 {
                     avaliblePoints[countAvaliblePoints] = Instantiate(Resources.Load<GameObject>("Prefabs/mark")) as GameObject;
-                    avaliblePoints[countAvaliblePoints].transform.localPosition = (new SVector((int)t.EndPos)).GetWorldSVector(-3.5f, -3.5f);
+                    avaliblePoints[countAvaliblePoints].transform.localPosition = (new SVector(t.EndPos)).GetWorldSVector(-3.5f, -3.5f);
                     avaliblePoints[countAvaliblePoints].GetComponent<SpriteRenderer>().sortingOrder = -9;
                     Rescaling(avaliblePoints[countAvaliblePoints]);
                     avaliblePoints[countAvaliblePoints].transform.parent = transform.FindChild("board").transform;
@@ -537,7 +536,7 @@ public class MainChess : MonoBehaviour
             chessBoard.FindBestMove(searchMode, chessBoard.NextMoveColor, out move, out mev, out wev, out bev);
             // Delay in seconds is level - 1, so level 1 moves at once and level 0 gives a negative
             // delay.
-            Invoke("MoveFigureToPointWithAnimation", (float)(level - 1));
+            Invoke("MoveFigureToPointWithAnimation", level - 1);
         }
     }
 
@@ -582,8 +581,8 @@ public class MainChess : MonoBehaviour
 	{
 		print ("MoveFigureToPointWithAnimation");
 		doAnimation = true;
-		SVector s = new SVector ((int)move.StartPos);
-		SVector e = new SVector ((int)move.EndPos);
+		SVector s = new SVector (move.StartPos);
+		SVector e = new SVector (move.EndPos);
 		SVector v = new SVector (e.x - s.x, e.y - s.y);
 		float t = Time.deltaTime;
 		// Step per frame is six cells per second scaled by this frame time, computed once, so
@@ -602,7 +601,7 @@ public class MainChess : MonoBehaviour
         // instead of diagonally.
         if (((byte)chessBoard[move.StartPos] & 7) == 2)
         {
-            if (Mathf.Abs(objAnimation.transform.position.x - new SVector((int)move.EndPos).GetWorldSVector(-3.5f, -3.5f).x) >= Mathf.Abs(stepX) && stepX != 0)
+            if (Mathf.Abs(objAnimation.transform.position.x - new SVector(move.EndPos).GetWorldSVector(-3.5f, -3.5f).x) >= Mathf.Abs(stepX) && stepX != 0)
             {
                 Vector3 A = objAnimation.transform.localPosition;
                 objAnimation.transform.localPosition = new Vector3(A.x + stepX, A.y, A.z);
@@ -610,7 +609,7 @@ public class MainChess : MonoBehaviour
             }
             else
             {
-                if (Mathf.Abs(objAnimation.transform.position.y - new SVector((int)move.EndPos).GetWorldSVector(-3.5f, -3.5f).y) >= Mathf.Abs(stepY) && stepY != 0)
+                if (Mathf.Abs(objAnimation.transform.position.y - new SVector(move.EndPos).GetWorldSVector(-3.5f, -3.5f).y) >= Mathf.Abs(stepY) && stepY != 0)
                 {
                     Vector3 A = objAnimation.transform.localPosition;
                     objAnimation.transform.localPosition = new Vector3(A.x, A.y + stepY, A.z);
@@ -634,8 +633,8 @@ public class MainChess : MonoBehaviour
         }
         else
         {
-            if (Mathf.Abs(objAnimation.transform.position.x - new SVector((int)move.EndPos).GetWorldSVector(-3.5f, -3.5f).x) >= Mathf.Abs(stepX) && stepX != 0
-                || Mathf.Abs(objAnimation.transform.position.y - new SVector((int)move.EndPos).GetWorldSVector(-3.5f, -3.5f).y) >= Mathf.Abs(stepY) && stepY != 0)
+            if (Mathf.Abs(objAnimation.transform.position.x - new SVector(move.EndPos).GetWorldSVector(-3.5f, -3.5f).x) >= Mathf.Abs(stepX) && stepX != 0
+                || Mathf.Abs(objAnimation.transform.position.y - new SVector(move.EndPos).GetWorldSVector(-3.5f, -3.5f).y) >= Mathf.Abs(stepY) && stepY != 0)
             {
                 Vector3 A = objAnimation.transform.localPosition;
                 objAnimation.transform.localPosition = new Vector3(A.x + stepX, A.y + stepY, A.z);
@@ -671,7 +670,7 @@ public class MainChess : MonoBehaviour
 			if (mark == null && ((byte)chessBoard [movePos.StartPos] != 0) && ((chessBoard.NextMoveColor == ChessBoard.PlayerColorE.White) == (byte)(chessBoard [movePos.StartPos]) < 8))
 			{
 				from_ = movePos.StartPos;
-				Vector3 v = new SVector ((int)move.StartPos).GetWorldSVector(-3.5f, -3.5f);
+				Vector3 v = new SVector (move.StartPos).GetWorldSVector(-3.5f, -3.5f);
 				mark = Instantiate(Resources.Load<GameObject> ("Prefabs/mark")) as GameObject;
 				mark.transform.localPosition = v;
 				Rescaling (mark);
