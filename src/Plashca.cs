@@ -15,6 +15,12 @@ public class Plashca : MonoBehaviour
     float step;
     SpriteRenderer sRenderer;
     Sprite sprite;
+    AnchorMainCamera anchor;
+
+    void Awake()
+    {
+        anchor = GetComponent<AnchorMainCamera>();
+    }
 
     public void InitMove(int frames, float dx, SpriteRenderer sRenderer, Sprite sprite)
     {
@@ -31,7 +37,6 @@ public class Plashca : MonoBehaviour
 
     void Update()
     {
-        AnchorMainCamera anchor = GetComponent<AnchorMainCamera>();
         if (moving[0])
         {
             anchor.xTransform = Camera.main.ScreenToWorldPoint(Input.mousePosition).x - Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0)).x - xOffset;

@@ -6,9 +6,15 @@ using UnityEngine;
 public class StatusMessage : MonoBehaviour
 {
     public string title;
+    TextMesh titleText;
+
+    void Start()
+    {
+        titleText = transform.FindChild("plashca").FindChild("name").GetComponent<TextMesh>();
+    }
 
     void Update()
     {
-        transform.FindChild("plashca").FindChild("name").GetComponent<TextMesh>().text = title;
+        titleText.text = title;
     }
 }
